@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ScreenSkipper : MonoBehaviour 
+{
+	void OnMouseDown()
+	{
+		GameObject.Find( "controller" ).GetComponent<HelpController>().OnBackBtnClicked( string.Empty );
+	}
+}

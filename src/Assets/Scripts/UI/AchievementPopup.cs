@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class AchievementPopup : MonoBehaviour
+{
+    private void Hide()
+    {
+        Destroy(gameObject);
+    }
+
+}

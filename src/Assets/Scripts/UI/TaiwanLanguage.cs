@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class TaiwanLanguage : MonoBehaviour {
+    
+    public bool IsTaiwan()
+    {
+        return false;
+    }
+}
