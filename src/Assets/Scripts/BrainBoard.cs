@@ -1,0 +1,4 @@
+public class BrainBoard
+{
+	public static bool ShowAnimation;
+}
