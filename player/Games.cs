@@ -5,5 +5,7 @@ public static partial class Scenes
 	static partial void RegisterGames()
 	{
 		Scene("Marrakech", Marrakech);
+		Scene("Luxor", Luxor);
+		Scene("Beijing", Beijing);
 	}
 }
