@@ -5,6 +5,8 @@ public static partial class Scenes
 	static partial void RegisterGames()
 	{
 		Scene("Marrakech", Marrakech);
+		Scene("Rapanui", Rapanui);
+		Scene("Monaco", Monaco);
 		Scene("Luxor", Luxor);
 		Scene("Beijing", Beijing);
 	}
