@@ -72,7 +72,7 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
-			foreach (GameObject g in objects) g.destroyed = true;
+			foreach (GameObject g in objects.ToList()) Remove(g);
 			objects.Clear(); destroyQueue.Clear(); coroutines.Clear(); invokes.Clear();
 			pendingScene = null; Quit = false; Time.time = 0; Time.frameCount = 0;
 			Input.Reset(); GUI.labels.Clear(); Application.loadedLevelName = null;
