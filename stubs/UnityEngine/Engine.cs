@@ -21,7 +21,7 @@ namespace UnityEngine
 		internal string methodName;
 		internal float wakeTime;
 		internal Coroutine waitFor;
-		internal bool done;
+		internal bool done, stopped;
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -37,7 +37,7 @@ namespace UnityEngine
 		}
 		public void StopCoroutine(string method)
 		{
-			foreach (Coroutine c in Engine.coroutines.Where(c => c.owner == (object)this && c.methodName == method)) c.done = true;
+			foreach (Coroutine c in Engine.coroutines.Where(c => c.owner == (object)this && c.methodName == method)) c.done = c.stopped = true;
 		}
 	}
 
@@ -155,7 +155,7 @@ namespace UnityEngine
 		static bool Ready(Coroutine c)
 		{
 			if (!c.owner || !c.owner.gameObject.activeInHierarchy) { c.done = true; return false; }
-			if (c.waitFor != null) return c.waitFor.done;
+			if (c.waitFor != null) return c.waitFor.done && !c.waitFor.stopped; // as in Unity, a stopped coroutine leaves its waiters waiting
 			return Time.time + 1e-4f >= c.wakeTime;
 		}
 

@@ -98,7 +98,7 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1;
 		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; Engine.Log("sound: " + (clip != null ? clip.name : name)); }
+		public void Play() { if (!isPlaying) Engine.Log("sound: " + (clip != null ? clip.name : name)); isPlaying = true; }
 		public void PlayDelayed(float delay) { Play(); }
 		public void Stop() { if (isPlaying) Engine.Log("sound stopped: " + (clip != null ? clip.name : name)); isPlaying = false; }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { if (clip != null) Engine.Log("sound: " + clip.name); }
