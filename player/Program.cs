@@ -37,9 +37,10 @@ public static class Player
 				Vector2 from = new Vector2(F(a[1]), F(a[2])), to = new Vector2(F(a[3]), F(a[4]));
 				Input.PressMouse(from);
 				Engine.Step();
-				for (int i = 1; i <= 10; i++)
+				int steps = Math.Max(10, (int)Math.Ceiling(Vector2.Distance(from, to) / 0.2f));
+				for (int i = 1; i <= steps; i++)
 				{
-					Input.MoveMouse(from + (to - from) * (i / 10f));
+					Input.MoveMouse(from + (to - from) * ((float)i / steps));
 					Engine.Step();
 				}
 				Input.ReleaseMouse();
