@@ -159,4 +159,21 @@ public class ShellTests
 			Assert.Equal(1, data.GetCompletedGames());
 		}
 	}
+
+	[Theory]
+	[InlineData("Antwerp"), InlineData("Beijing"), InlineData("Luxor"), InlineData("Marrakech"), InlineData("Monaco"), InlineData("Paris"), InlineData("Rapanui")]
+	public void TheHintButtonReloadsWithHintsAndReloadAndBackTurnThemOff(string name)
+	{
+		using (Game game = Game.Level(name, 1))
+		{
+			game.Run("click 5.5 4.5", "wait 1.5");
+			Assert.True(HintHelper.IsHintsInGame);
+			game.Run("click -4.3 4.5", "wait 1.5");
+			Assert.False(HintHelper.IsHintsInGame);
+			Assert.Equal(3, game.Output.Count(l => l == "scene: " + name));
+			game.Run("click 5.5 4.5", "wait 1.5", "click -5.5 4.5", "wait 1.5");
+			Assert.False(HintHelper.IsHintsInGame);
+			Assert.Equal("LevelSelect", game.Scene);
+		}
+	}
 }
