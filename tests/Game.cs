@@ -51,5 +51,9 @@ public class Game : IDisposable
 	public static GameObject Find(string name) { return GameObject.Find(name); }
 	public static T[] All<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectsOfType<T>(); }
 
-	public void Dispose() { File.Delete(Prefs); }
+	public void Dispose()
+	{
+		File.Delete(Prefs);
+		Assert.DoesNotContain(Output, l => l.StartsWith("exception:"));
+	}
 }

@@ -123,7 +123,7 @@ namespace UnityEngine
 			Time.deltaTime = FrameTime;
 			Time.time += FrameTime;
 			Time.frameCount++;
-			foreach (MonoBehaviour m in Live().Where(m => !m.started)) { m.started = true; Call(m, "Start"); }
+			RunStarts();
 			Input.Dispatch();
 			Physics2D.Step();
 			foreach (MonoBehaviour m in Live().Where(m => m.started)) Call(m, "Update");
@@ -134,6 +134,7 @@ namespace UnityEngine
 			}
 			foreach (Coroutine c in coroutines.ToList()) if (!c.done && Ready(c)) Resume(c);
 			coroutines.RemoveAll(c => c.done);
+			RunStarts(); // as in Unity, what this frame created starts before the frame ends
 			foreach (Animator a in objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Animator>()).ToList()) a.Tick();
 			GUI.labels.Clear();
 			foreach (MonoBehaviour m in Live().Where(m => m.started)) Call(m, "OnGUI");
@@ -150,6 +151,11 @@ namespace UnityEngine
 				pendingScene = null;
 				LoadScene(s, pendingAdditive);
 			}
+		}
+
+		static void RunStarts()
+		{
+			foreach (MonoBehaviour m in Live().Where(m => !m.started)) { m.started = true; Call(m, "Start"); }
 		}
 
 		static bool Ready(Coroutine c)
