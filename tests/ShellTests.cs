@@ -112,6 +112,22 @@ public class ShellTests
 	}
 
 	[Fact]
+	public void TheUnlockFullPopupLocksBackUntilItCloses()
+	{
+		using (Game game = new Game("LevelSelect"))
+		{
+			game.Run("wait 1");
+			Application.LoadLevelAdditive("UnlockFull");
+			game.Run("wait 0.2");
+			Assert.True(Game.Find("common_back_btn").GetComponent<Button>().disabled);
+			game.Run("click 0 -2", "wait 0.2");
+			Assert.Null(Game.Find("unlock_full_popup"));
+			Assert.False(Game.Find("common_back_btn").GetComponent<Button>().disabled);
+			Assert.Equal("LevelSelect", game.Scene);
+		}
+	}
+
+	[Fact]
 	public void ADisabledButtonRaisesNothing()
 	{
 		using (Game game = new Game("LevelSelect"))
