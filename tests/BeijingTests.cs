@@ -25,6 +25,9 @@ public class BeijingTests
 	{
 		using (Game game = Game.Level("Beijing", 0))
 		{
+			BeijingBoard board = BeijingBoard.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(Scenes.Assets, "Beijing", "Levels", "0.xml")));
+			Assert.Equal("     ", board.rows[0]);
+			Assert.Equal(" --- ", board.hints[1]);
 			game.Run(Solution(0).ToArray());
 			game.Run("wait 4");
 			Assert.Equal("LevelSelect", game.Scene);
