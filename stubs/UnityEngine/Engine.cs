@@ -223,7 +223,7 @@ namespace UnityEngine
 			else Invoke(m, FindMethod(m.GetType(), method, 0), new object[0]);
 		}
 
-		internal static void Send(GameObject g, string method, object arg, bool onlyEnabled)
+		internal static void Send(GameObject g, string method, object arg)
 		{
 			if (!g) return;
 			foreach (MonoBehaviour m in g.components.OfType<MonoBehaviour>().Where(m => !m.destroyed).ToList()) Call(m, method, arg);

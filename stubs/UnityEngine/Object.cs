@@ -67,7 +67,7 @@ namespace UnityEngine
 		}
 		public T GetComponent<T>() where T : class { return components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault(); }
 		public T GetComponentInChildren<T>() where T : class { return transform.GetComponentInChildren<T>(); }
-		public void SendMessage(string method, object arg = null) { Engine.Send(this, method, arg, true); }
+		public void SendMessage(string method, object arg = null) { Engine.Send(this, method, arg); }
 
 		public static GameObject Find(string name)
 		{
@@ -103,7 +103,7 @@ namespace UnityEngine
 			result.AddRange(t.gameObject.components.Where(c => !c.destroyed).OfType<T>());
 			foreach (Transform child in t) Collect(child, result);
 		}
-		public void SendMessage(string method, object arg = null) { Engine.Send(go, method, arg, true); }
+		public void SendMessage(string method, object arg = null) { Engine.Send(go, method, arg); }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider2D collider2D { get { return GetComponent<Collider2D>(); } }
 		public Rigidbody2D rigidbody2D { get { return GetComponent<Rigidbody2D>(); } }

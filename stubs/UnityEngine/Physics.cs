@@ -133,8 +133,9 @@ namespace UnityEngine
 		}
 		static void Notify(Tuple<Collider2D, Collider2D> p, string message)
 		{
-			if (p.Item1.Live && p.Item2.Live) Engine.Send(p.Item1.attachedRigidbody.gameObject, message, p.Item2, true);
-			if (p.Item1.Live && p.Item2.Live) Engine.Send(p.Item2.gameObject, message, p.Item1, true);
+			if (!p.Item1.Live || !p.Item2.Live) return;
+			Engine.Send(p.Item1.attachedRigidbody.gameObject, message, p.Item2);
+			Engine.Send(p.Item2.gameObject, message, p.Item1);
 		}
 	}
 }

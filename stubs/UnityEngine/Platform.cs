@@ -33,10 +33,10 @@ namespace UnityEngine
 				Vector2 p = Camera.main.ScreenToWorldPoint(mousePosition);
 				Collider2D c = Physics2D.OverlapPoint(p);
 				target = c ? (c.attachedRigidbody ? c.attachedRigidbody.gameObject : c.gameObject) : null;
-				if (target) Engine.Send(target, "OnMouseDown", null, true);
+				if (target) Engine.Send(target, "OnMouseDown", null);
 			}
-			else if (held && target) Engine.Send(target, "OnMouseDrag", null, true);
-			if (released && target) { Engine.Send(target, "OnMouseUp", null, true); target = null; }
+			else if (held && target) Engine.Send(target, "OnMouseDrag", null);
+			if (released && target) { Engine.Send(target, "OnMouseUp", null); target = null; }
 			pressed = released = false;
 		}
 		internal static void EndFrame() { down.Clear(); }

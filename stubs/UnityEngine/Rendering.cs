@@ -79,7 +79,7 @@ namespace UnityEngine
 			if (e != null && stateTime + 1e-4f >= e.time)
 			{
 				fired = true;
-				Engine.Send(gameObject, e.function, null, true);
+				Engine.Send(gameObject, e.function, null);
 			}
 		}
 		public override string ToString()
