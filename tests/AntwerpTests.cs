@@ -15,11 +15,6 @@ public class AntwerpTests
 	static readonly Dictionary<string, float> spawnerY = new Dictionary<string, float> { { "a", 2.4f }, { "b", 0 }, { "c", -2.4f } };
 
 	static Vector2 Corner(float i, float j) { return new Vector2(-4 + 1.2f * i, 2.4f - 1.2f * j); }
-	static string Drag(Vector2 from, Vector2 to)
-	{
-		return string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", from.x, from.y, to.x, to.y);
-	}
-	static string Click(Vector2 p) { return string.Format(CultureInfo.InvariantCulture, "click {0} {1}", p.x, p.y); }
 
 	// Takes a block of TYPE, turns it ROT degrees and puts it on the cells that hint (x, y, type, rot) shows.
 	static string[] Place(int x, int y, string type, int rot)
@@ -27,16 +22,16 @@ public class AntwerpTests
 		int[] c = hinted[type + rot];
 		int minX = x + Enumerable.Range(0, c.Length / 2).Min(k => c[2 * k]), minY = y + Enumerable.Range(0, c.Length / 2).Min(k => c[2 * k + 1]);
 		Vector2 spawner = new Vector2(3, spawnerY[type]);
-		if (rot == 0) return new[] { Drag(spawner, Corner(minX, minY)), "wait 0.5" };
-		List<string> commands = new List<string> { Drag(spawner, Corner(0, 0)), "wait 0.2" };
+		if (rot == 0) return new[] { Game.Drag(spawner, Corner(minX, minY)), "wait 0.5" };
+		List<string> commands = new List<string> { Game.Drag(spawner, Corner(0, 0)), "wait 0.2" };
 		string[] firstCells = { "0.5 0.5", "0.5 1.5", "1.5 1.5", "1.5 0.5" };
 		for (int k = 0; k < rot / 90; k++)
 		{
 			float[] f = firstCells[type == "a" ? k : 0].Split(' ').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
-			commands.Add(Click(Corner(f[0], f[1])));
+			commands.Add(Game.Click(Corner(f[0], f[1])));
 		}
 		float[] last = firstCells[type == "a" ? rot / 90 : 0].Split(' ').Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
-		commands.Add(Drag(Corner(last[0], last[1]), Corner(minX + last[0], minY + last[1])));
+		commands.Add(Game.Drag(Corner(last[0], last[1]), Corner(minX + last[0], minY + last[1])));
 		commands.Add("wait 0.5");
 		return commands.ToArray();
 	}
@@ -67,7 +62,7 @@ public class AntwerpTests
 			game.Run("click 5.5 4.5", "wait 3");
 			Assert.True(HintHelper.IsHintsInGame);
 			int blocks = Game.All<AntwerpBlock>().Length;
-			game.Run(Drag(new Vector2(3, 0), Corner(0, 0)), "wait 0.5");
+			game.Run(Game.Drag(new Vector2(3, 0), Corner(0, 0)), "wait 0.5");
 			Assert.Equal(blocks, Game.All<AntwerpBlock>().Length);
 			game.Run(Solve(11));
 			game.Run("wait 3");
@@ -82,10 +77,10 @@ public class AntwerpTests
 		using (Game game = Game.Level("Antwerp", 1))
 		{
 			Counter counter = Game.Find("counter_c").GetComponent<Counter>();
-			game.Run(Drag(new Vector2(3, -2.4f), new Vector2(2, -4)), "wait 1");
+			game.Run(Game.Drag(new Vector2(3, -2.4f), new Vector2(2, -4)), "wait 1");
 			Assert.Equal(7, counter.Number);
 			Assert.Empty(Game.All<AntwerpBlock>());
-			for (int i = 0; i < 7; i++) game.Run(Drag(new Vector2(3, -2.4f), Corner(0, 0)), "wait 0.3");
+			for (int i = 0; i < 7; i++) game.Run(Game.Drag(new Vector2(3, -2.4f), Corner(0, 0)), "wait 0.3");
 			game.Run("wait 3");
 			Assert.Equal(0, counter.Number);
 			Assert.Equal("Antwerp", game.Scene);
@@ -112,7 +107,7 @@ public class AntwerpTests
 	{
 		using (Game game = Game.Level("Antwerp", 6, "achievments_Antwerp_finish\t1\n"))
 		{
-			game.Run(Click(Corner(2.5f, 0.5f)));
+			game.Run(Game.Click(Corner(2.5f, 0.5f)));
 			Assert.Equal("1", game.Pref("achievments_Antwerp_heart"));
 		}
 	}

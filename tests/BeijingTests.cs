@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -17,7 +16,7 @@ public class BeijingTests
 	static string Wall(int n, float i, float j, bool horizontal)
 	{
 		float s = 1.12f * 5 / n;
-		return string.Format(CultureInfo.InvariantCulture, "click {0} {1}", -2.8f + (horizontal ? i + 0.5f : i) * s, 2.8f - (horizontal ? j : j + 0.5f) * s);
+		return Game.Click(new Vector2(-2.8f + (horizontal ? i + 0.5f : i) * s, 2.8f - (horizontal ? j : j + 0.5f) * s));
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -40,6 +41,13 @@ public class Game : IDisposable
 	{
 		foreach (string c in commands) Player.Run(c);
 		return this;
+	}
+
+	// The player's commands at world points, written as a user types them.
+	public static string Click(Vector2 p) { return string.Format(CultureInfo.InvariantCulture, "click {0} {1}", p.x, p.y); }
+	public static string Drag(Vector2 from, Vector2 to)
+	{
+		return string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", from.x, from.y, to.x, to.y);
 	}
 
 	public bool Said(string text) { return Output.Any(l => l.Contains(text)); }

@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -11,7 +10,7 @@ public class LuxorTests
 		LuxorBlock block = Game.All<LuxorBlock>().Single(b => b.x == x && b.y == y);
 		Bounds b2 = block.GetComponentInChildren<SpriteRenderer>().bounds;
 		Vector3 to = b2.center + (block.rotation == LuxorBlock.Rotation.Horizontal ? new Vector3(step * 0.78f, 0) : new Vector3(0, -step * 0.78f));
-		return string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", b2.center.x, b2.center.y, to.x, to.y);
+		return Game.Drag(b2.center, to);
 	}
 
 	[Fact]
@@ -77,7 +76,7 @@ public class LuxorTests
 		{
 			LuxorScarab scarab = Game.All<LuxorScarab>().Single();
 			Vector3 c = scarab.GetComponent<SpriteRenderer>().bounds.center;
-			game.Run(string.Format(CultureInfo.InvariantCulture, "click {0} {1}", c.x + 0.39f, c.y - 0.39f), "wait 0.5");
+			game.Run(Game.Click(new Vector2(c.x + 0.39f, c.y - 0.39f)), "wait 0.5");
 			Assert.Equal("1", game.Pref("achievments_Luxor_scarab_0"));
 			Assert.Equal("1", game.Pref("achievments_Luxor_scarab"));
 			game.Start("Luxor").Run("wait 3");

@@ -4,8 +4,7 @@ using Xunit;
 
 public class MarrakechTests
 {
-	static string Cell(int x, int y) { return Click(new Vector3(-3 + x + Mathf.Abs(0.5f * y - 1), 2 - 0.85f * y)); }
-	static string Click(Vector3 p) { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "click {0} {1}", p.x, p.y); }
+	static string Cell(int x, int y) { return Game.Click(new Vector2(-3 + x + Mathf.Abs(0.5f * y - 1), 2 - 0.85f * y)); }
 	static Vector3[] Positions() { return Game.All<MarrakechCircle>().Select(c => c.transform.position).ToArray(); }
 
 	[Fact]
@@ -33,7 +32,7 @@ public class MarrakechTests
 			while (game.Scene == "Marrakech" && HintHelper.IsHintsInGame)
 			{
 				MarrakechCircle hinted = Game.All<MarrakechCircle>().Single(c => c.GetComponentInChildren<Animator>().GetBool("fadeInOut"));
-				game.Run(Click(hinted.transform.position), "wait 1.5");
+				game.Run(Game.Click(hinted.transform.position), "wait 1.5");
 			}
 			game.Run("wait 5");
 			Assert.Equal("LevelSelect", game.Scene);

@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -8,7 +7,7 @@ public class MonacoTests
 	static string Push(int x, int y, int dx, int dy)
 	{
 		float px = x * 0.7f - 2.7f, py = 2.8f - y * 0.7f;
-		return string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", px, py, px + dx * 0.7f, py - dy * 0.7f);
+		return Game.Drag(new Vector2(px, py), new Vector2(px + dx * 0.7f, py - dy * 0.7f));
 	}
 	static int Moves(int x, int y)
 	{

@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -10,7 +9,7 @@ public class ParisTests
 	{
 		Vector2 spawner = new Vector2(-6 + (nr - 1) % 4, 3 - (nr - 1) / 4);
 		Vector2 cell = new Vector2(2.25f + 0.25f * (x + 2), 0.5f + 0.25f * y - 0.29f);
-		return string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", spawner.x, spawner.y, cell.x, cell.y);
+		return Game.Drag(spawner, cell);
 	}
 	static ParisBoard Board(int level)
 	{

@@ -1,4 +1,3 @@
-using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -7,7 +6,7 @@ public class RapanuiTests
 	static string Slide(int col, int row, int dx, int dy)
 	{
 		float x = -2.5f + 0.62f * col, y = 2.5f - 0.62f * row;
-		return string.Format(CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", x, y, x + dx * 0.62f, y - dy * 0.62f);
+		return Game.Drag(new Vector2(x, y), new Vector2(x + dx * 0.62f, y - dy * 0.62f));
 	}
 
 	[Fact]
