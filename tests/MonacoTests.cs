@@ -33,7 +33,17 @@ public class MonacoTests
 			game.Run("click 5.5 4.5", "wait 2.5", Push(1, 4, 0, -1), "wait 1");
 			Assert.Equal(3, Moves(1, 4));
 			MonacoBoard board = MonacoBoard.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(Scenes.Assets, "Monaco", "Levels", "1.xml")));
-			foreach (MonacoBoard.MonacoHints h in board.hints) game.Run(Push(h.sx, h.sy, h.fx - h.sx, h.fy - h.sy), "wait 1");
+			foreach (MonacoBoard.MonacoHints h in board.hints)
+			{
+				game.Run(Push(h.sx, h.sy, h.fx - h.sx, h.fy - h.sy), "wait 1");
+				// After the third push the hand shows only the fourth hint: (3,4) up to (3,3).
+				for (int i = 0; h == board.hints[2] && i < 6; i++, game.Run("wait 0.3"))
+				{
+					Vector3 hand = Game.Find("hint_hand").transform.position;
+					Assert.Equal(-0.6f, hand.x, 3);
+					Assert.InRange(hand.y, -0.001f, 0.701f);
+				}
+			}
 			Assert.Equal("1", game.Pref("achievments_Monaco_three_dices"));
 			game.Run("wait 3");
 			Assert.Equal("LevelSelect", game.Scene);

@@ -73,13 +73,13 @@ public class HintHelper : MonoBehaviour
 
 	protected IEnumerator HintSequence(CorData data)
 	{
-		m_clearedHints.Remove(data.spRenderer[0]);
+		int shown = m_clearedHints.Count;
 		Vector3 start = data.tr.position;
-		while (!m_clearedHints.Remove(data.spRenderer[0]))
+		while (m_clearedHints.IndexOf(data.spRenderer[0], shown) < 0)
 		{
 			data.tr.position = start;
 			float t = 0;
-			while (t < 1 && !m_clearedHints.Contains(data.spRenderer[0]))
+			while (t < 1 && m_clearedHints.IndexOf(data.spRenderer[0], shown) < 0)
 			{
 				t += Time.deltaTime / 0.3f;
 				foreach (SpriteRenderer r in data.spRenderer)
@@ -89,7 +89,7 @@ public class HintHelper : MonoBehaviour
 				yield return null;
 			}
 			t = 0;
-			while (t < 1 && !m_clearedHints.Contains(data.spRenderer[0]))
+			while (t < 1 && m_clearedHints.IndexOf(data.spRenderer[0], shown) < 0)
 			{
 				t += m_moveToDuration > 0 ? Time.deltaTime / m_moveToDuration : 1;
 				data.tr.position = Vector3.Lerp(start, new Vector3(data.v2.x, data.v2.y, start.z), t);
