@@ -4,12 +4,13 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	// The buttons every game scene has: back, reload and the hint ("SkipButton").
+	// The buttons every game scene has: back, reload and the hint ("SkipButton") with its ornament.
 	static void GameButtons()
 	{
 		Btn("common_back_btn", -5.5f, 4.5f);
 		Btn("common_reload_btn", -4.3f, 4.5f);
 		Btn("SkipButton", 5.5f, 4.5f);
+		Obj("ornament").Add<HelpOrnamentController>();
 	}
 
 	static void Marrakech()

@@ -184,7 +184,6 @@ public static partial class Scenes
 				.Select(n => { GameObject ch = Obj("character_" + n, 4, -3); ch.Sprite("Textures/Help/character_" + n); return ch.transform; }).ToList());
 			Btn("common_back_btn", -5.5f, 4.5f);
 			Obj("skipper", 0, 0, null, 1).Box(12.5f, 10).gameObject.Add<ScreenSkipper>();
-			Obj("ornament").Add<HelpOrnamentController>();
 		});
 
 		Scene("UnlockFull", () =>

@@ -57,7 +57,7 @@ public class LuxorTests
 	}
 
 	[Fact]
-	public void MovingEveryBlockEarnsOsiris()
+	public void MovingThreeOfTheFourBlocksAndTheMummyEarnsOsiris()
 	{
 		using (Game game = Game.Level("Luxor", 0))
 		{

@@ -182,6 +182,7 @@ public class ShellTests
 	{
 		using (Game game = Game.Level(name, 1))
 		{
+			Assert.True(Game.Find("ornament").transform.position == Game.Find("SkipButton").transform.position + new Vector3(0.11904f, -1));
 			game.Run("click 5.5 4.5", "wait 1.5");
 			Assert.True(HintHelper.IsHintsInGame);
 			game.Run("click -4.3 4.5", "wait 1.5");
