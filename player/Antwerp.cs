@@ -80,7 +80,7 @@ public static partial class Scenes
 			Obj("sprite", 0, 0, gem.transform).Sprite("Textures/Antwerp/" + gem.tag, AntwerpCell, AntwerpCell);
 			if (k == 9)
 			{
-				gem.Box(AntwerpCell, AntwerpCell);
+				gem.Add<BoxCollider>().size = new Vector3(AntwerpCell, AntwerpCell, 1);
 				gem.Add<AntwerpHeartGem>();
 			}
 			return gem.transform;

@@ -72,7 +72,7 @@ public class AntwerpTests
 	}
 
 	[Fact]
-	public void ABlockDroppedOffTheBoardFliesBackAndAWrongCutDoesNotWin()
+	public void ABlockDroppedOffTheBoardFliesBackAndWrongBoardsDoNotWin()
 	{
 		using (Game game = Game.Level("Antwerp", 1))
 		{
@@ -84,6 +84,22 @@ public class AntwerpTests
 			game.Run("wait 3");
 			Assert.Equal(0, counter.Number);
 			Assert.Equal("Antwerp", game.Scene);
+		}
+		// The heart gem's collider only takes clicks: hearts left showing beside '1' gems do not win.
+		using (Game game = Game.Level("Antwerp", 6, "progress_Antwerp\t16\nachievments_Antwerp_finish\t1\n"))
+		{
+			game.Run(new[] { Place(2, 1, "a", 0), Place(2, 1, "a", 0), Place(0, 2, "b", 0), Place(0, 2, "b", 0) }.SelectMany(c => c).ToArray());
+			game.Run("wait 3");
+			Assert.Equal("Antwerp", game.Scene);
+		}
+		// A covered '2' before the '2' gems left showing does not win either.
+		using (Game game = Game.Level("Antwerp", 8, "progress_Antwerp\t8\n"))
+		{
+			game.Run(new[] { Place(0, 0, "b", 90), Place(2, 2, "c", 0), Place(2, 3, "c", 0), Place(3, 0, "c", 90), Place(0, 0, "a", 0), Place(1, 0, "a", 0) }
+				.SelectMany(c => c).ToArray());
+			game.Run("wait 3");
+			Assert.Equal("Antwerp", game.Scene);
+			Assert.Null(game.Pref("settings_Antwerp_cut_8_antwerp_gem_2"));
 		}
 	}
 

@@ -370,6 +370,10 @@ public class AntwerpController : HintHelper
         visibleGemTag = null;
 
         foreach (var gem in gems)
+            if (visibleGemTag == null && !Physics2D.OverlapPoint(gem.position))
+                visibleGemTag = gem.tag;
+
+        foreach (var gem in gems)
         {
 
             var collider = Physics2D.OverlapPoint(gem.position);

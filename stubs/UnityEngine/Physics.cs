@@ -71,6 +71,17 @@ namespace UnityEngine
 		}
 	}
 
+	// Unity's 3D box collider, as far as the scenes use it: the mouse picks it, the 2D queries do not see it.
+	public class BoxCollider : Behaviour
+	{
+		public Vector3 size = Vector3.one;
+		internal bool Picked(Vector2 point)
+		{
+			Vector3 local = transform.InverseTransformPoint(new Vector3(point.x, point.y, transform.position.z));
+			return enabled && !destroyed && Math.Abs(local.x) <= size.x / 2 && Math.Abs(local.y) <= size.y / 2;
+		}
+	}
+
 	public class CircleCollider2D : Collider2D
 	{
 		public float radius = 0.5f;
@@ -101,7 +112,7 @@ namespace UnityEngine
 				.SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.Live);
 		}
 		// Front first: lowest z, then the newest object.
-		internal static Collider2D Front(IEnumerable<Collider2D> hits)
+		internal static T Front<T>(IEnumerable<T> hits) where T : Component
 		{
 			return hits.Select((c, i) => new { c, i }).OrderBy(x => x.c.transform.position.z).ThenByDescending(x => x.i).Select(x => x.c).FirstOrDefault();
 		}

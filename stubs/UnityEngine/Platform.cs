@@ -31,8 +31,10 @@ namespace UnityEngine
 			if (pressed)
 			{
 				Vector2 p = Camera.main.ScreenToWorldPoint(mousePosition);
-				Collider2D c = Physics2D.OverlapPoint(p);
-				target = c ? (c.attachedRigidbody ? c.attachedRigidbody.gameObject : c.gameObject) : null;
+				Component c = Physics2D.Front(Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
+					.Where(k => k is Collider2D ? ((Collider2D)k).Live && ((Collider2D)k).OverlapPoint(p) : k is BoxCollider && ((BoxCollider)k).Picked(p)));
+				Rigidbody2D r = c is Collider2D ? ((Collider2D)c).attachedRigidbody : null;
+				target = c ? (r ? r.gameObject : c.gameObject) : null;
 				if (target) Engine.Send(target, "OnMouseDown", null);
 			}
 			else if (held && target) Engine.Send(target, "OnMouseDrag", null);
