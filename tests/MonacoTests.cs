@@ -37,8 +37,9 @@ public class MonacoTests
 			{
 				game.Run(Push(h.sx, h.sy, h.fx - h.sx, h.fy - h.sy), "wait 1");
 				// After the third push the hand shows only the fourth hint: (3,4) up to (3,3).
-				for (int i = 0; h == board.hints[2] && i < 6; i++, game.Run("wait 0.3"))
+				for (int i = 0; h == board.hints[2] && i < 6; i++)
 				{
+					game.Run("wait 0.3");
 					Vector3 hand = Game.Find("hint_hand").transform.position;
 					Assert.Equal(-0.6f, hand.x, 3);
 					Assert.InRange(hand.y, -0.001f, 0.701f);

@@ -106,17 +106,22 @@ namespace UnityEngine
 
 	public static class Physics2D
 	{
-		static IEnumerable<Collider2D> All(int mask = -1)
+		static IEnumerable<Component> Components(int mask = -1)
 		{
-			return Engine.objects.Where(g => g.activeInHierarchy && (mask & (1 << g.layer)) != 0)
-				.SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.Live);
+			return Engine.objects.Where(g => g.activeInHierarchy && (mask & (1 << g.layer)) != 0).SelectMany(g => g.components);
 		}
+		static IEnumerable<Collider2D> All(int mask = -1) { return Components(mask).OfType<Collider2D>().Where(c => c.Live); }
 		// Front first: lowest z, then the newest object.
-		internal static T Front<T>(IEnumerable<T> hits) where T : Component
+		static T Front<T>(IEnumerable<T> hits) where T : Component
 		{
 			return hits.Select((c, i) => new { c, i }).OrderBy(x => x.c.transform.position.z).ThenByDescending(x => x.i).Select(x => x.c).FirstOrDefault();
 		}
 		public static Collider2D OverlapPoint(Vector2 point) { return Front(All().Where(c => c.OverlapPoint(point))); }
+		// What the mouse presses at a point: the front 2D collider or 3D box there.
+		internal static Component MousePick(Vector2 point)
+		{
+			return Front(Components().Where(k => k is Collider2D ? ((Collider2D)k).Live && ((Collider2D)k).OverlapPoint(point) : k is BoxCollider && ((BoxCollider)k).Picked(point)));
+		}
 		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius)
 		{
 			return All().Where(c => c is CircleCollider2D ? Vector2.Distance(point, c.Center) < radius + ((CircleCollider2D)c).WorldRadius

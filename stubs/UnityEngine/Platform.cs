@@ -31,8 +31,7 @@ namespace UnityEngine
 			if (pressed)
 			{
 				Vector2 p = Camera.main.ScreenToWorldPoint(mousePosition);
-				Component c = Physics2D.Front(Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components)
-					.Where(k => k is Collider2D ? ((Collider2D)k).Live && ((Collider2D)k).OverlapPoint(p) : k is BoxCollider && ((BoxCollider)k).Picked(p)));
+				Component c = Physics2D.MousePick(p);
 				Rigidbody2D r = c is Collider2D ? ((Collider2D)c).attachedRigidbody : null;
 				target = c ? (r ? r.gameObject : c.gameObject) : null;
 				if (target) Engine.Send(target, "OnMouseDown", null);
