@@ -101,6 +101,10 @@ public static class Player
 		Setup(prefs);
 		Engine.LoadScene(scene);
 		string line;
-		while ((line = Console.ReadLine()) != null && Run(line)) { }
+		while ((line = Console.ReadLine()) != null)
+		{
+			try { if (!Run(line)) break; }
+			catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException) { Engine.Log("bad command: " + line); }
+		}
 	}
 }

@@ -19,6 +19,9 @@ public class MonacoTests
 	{
 		using (Game game = Game.Level("Monaco", 0))
 		{
+			// A dice pressed and released short of a push is let go: a later press elsewhere moves nothing.
+			game.Run("drag -0.6 0 -0.4 0", "drag -2 0 -2.2 0", "wait 1");
+			Assert.Equal(1, Moves(3, 4));
 			game.Run(Push(3, 4, 1, 0), "wait 3.5");
 			Assert.Equal("LevelSelect", game.Scene);
 			Assert.Equal("1", game.Pref("progress_Monaco"));

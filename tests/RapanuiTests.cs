@@ -14,6 +14,9 @@ public class RapanuiTests
 	{
 		using (Game game = Game.Level("Rapanui", 0))
 		{
+			// A moai pressed and released short of a slide is let go: a later press elsewhere moves nothing.
+			game.Run("drag -1.88 0.02 -1.88 0.2", "drag -1.88 -1.22 -1.88 -1.4", "wait 1");
+			Assert.Equal(new Vector3(-1.88f, 0.02f), Game.Find("moai_a(Clone)").transform.position);
 			game.Run(Slide(1, 4, 1, 0), "wait 4");
 			Assert.Equal("LevelSelect", game.Scene);
 			Assert.Equal("1", game.Pref("progress_Rapanui"));

@@ -44,6 +44,9 @@ public class ShellTests
 			game.Run("wait 1");
 			Assert.Equal(2, Game.Find("counter_beijing").GetComponent<LevelCounter>().Number);
 			Assert.Null(Game.Find("mission_full"));
+			// A tap whose start the strip slides away from finds no mission and stays in the menu.
+			game.Run("drag 3.05 0.5 3.2 0.5", "wait 1.5");
+			Assert.Equal("Menu", game.Scene);
 			game.Run("click 5 0.5", "wait 1.5");
 			Assert.Equal("LevelSelect", game.Scene);
 			Assert.Equal("Beijing", LevelSelectController.gameToLoad);

@@ -69,7 +69,7 @@ public class MenuSlider : MonoBehaviour
 				AudioSource.PlayClipAtPoint( clickSound, Vector3.zero );
 			}
             
-			PlayMission( col.name );
+			PlayMission( col ? col.name : null );
 			SavePosition();
 		}
 	}
@@ -151,6 +151,8 @@ public class MenuSlider : MonoBehaviour
 		case "mission_rapanui":
 			LevelSelectController.gameToLoad = "Rapanui";
 			break;
+		default:
+			return;
 		}
 		Global.instance.fader.FadeToScene( "LevelSelect" );
 	}

@@ -29,7 +29,7 @@ public class SettingsController : MonoBehaviour
 		string mailSubject = "I Q Brain App Feedback";
 		string mailBody = "Dear BrilaRel Team";
 
-		Application.OpenURL (string.Format ("mailto:{0}?subject={1}&body={2}", "support@brilarel.example", mailSubject, mailBody));
+		Application.OpenURL (string.Format ("mailto:{0}?subject={1}&body={2}", "support@brilarel.example", System.Uri.EscapeDataString (mailSubject), System.Uri.EscapeDataString (mailBody)));
 	}
 
 	void OnFacebookBtnClicked( string tag )

@@ -110,6 +110,11 @@ public class MonacoDice : MonoBehaviour
 		}
 	}
 
+	void OnMouseUp()
+	{
+		_heldDown = false;
+	}
+
 	private void updatePosition()
 	{
 		_areaPosition = new Vector3(Mathf.Round((transform.localPosition.x + 2.7f)/ 0.7f), Mathf.Round(( 2.8f - transform.localPosition.y)/ 0.7f), 0f);//2.8*2 = 5.6

@@ -154,7 +154,7 @@ public class ParisGlass : MonoBehaviour {
 			}
 		}
 		
-		if (!targetGlass || hintsFail ) {
+		if (!targetGlass) {
 			
 			whileAnimate = transform.localPosition;
 

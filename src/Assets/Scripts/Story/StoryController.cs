@@ -37,7 +37,7 @@ public class StoryController : TaiwanLanguage
 					unwindingText.ItalicStyle = false;
 					break;
 			default:
-				unwindingText.Text = Resources.Load<TextAsset>(string.Format("Texts/en/story")).text;
+				unwindingText.Text = Resources.Load<TextAsset>(string.Format("Texts/en/" + fileName)).text;
 				break;
 			}
 		}

@@ -320,6 +320,16 @@ public class rapanuiMoai : MonoBehaviour
 
     }
 
+    void OnMouseUp()
+    {
+        if (_heldDown)
+        {
+            _heldDown = false;
+            _isMoving = false;
+            _gameController.moaiMoving = false;
+        }
+    }
+
     // Use this for initialization
     void Start()
     {
