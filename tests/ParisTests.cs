@@ -35,9 +35,10 @@ public class ParisTests
 		{
 			game.Run("click 5.5 4.5", "wait 3.5");
 			// A click on the picture's glass leaves it in place.
-			int pictured = Game.Find("tSingleAngle").transform.childCount;
-			game.Run(Game.Click(Game.Find("tSingleAngle").transform.GetChild(0).position), "wait 0.5");
-			Assert.Equal(pictured, Game.Find("tSingleAngle").transform.childCount);
+			Transform picture = Game.Find("tSingleAngle").transform;
+			int pictured = picture.childCount;
+			game.Run(Game.Click(picture.GetChild(0).position), "wait 0.5");
+			Assert.Equal(pictured, picture.childCount);
 			ParisBoard.Hints first = Board(9).hints[0];
 			game.Run(Place(first.nr % 20 + 1, first.x, first.y), "wait 0.5");
 			Assert.Equal(0, Game.Find("singleAngle").transform.childCount);
