@@ -33,10 +33,10 @@ public class MenuSlider : MonoBehaviour
 
 	void RemovePurchaseBtn()
 	{
-		Transform temp = buttons.Find (x => x.name == "mission_full");
+		Transform purchaseBtn = buttons.Find (x => x.name == "mission_full");
 
-		buttons.Remove (temp);
-		Destroy (temp.gameObject);
+		buttons.Remove (purchaseBtn);
+		Destroy (purchaseBtn.gameObject);
 	}
 
 	void Update()

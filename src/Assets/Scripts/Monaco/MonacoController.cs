@@ -201,14 +201,14 @@ public class MonacoController : HintHelper
     {
         if (_totalMoves == 0 && gameWon == false)
         {
-			bool antyClear = false;
+			bool anyDiceMoving = false;
             foreach(Transform t in boardDices)
             {
                 MonacoDice mDice = t.GetComponent<MonacoDice>();
-                antyClear |= mDice._isMoving;
+                anyDiceMoving |= mDice._isMoving;
             }
 			Debug.Log(diceMoving);
-            if (diceMoving == 0 && !antyClear)
+            if (diceMoving == 0 && !anyDiceMoving)
             {
                 if (CheckSolution())
 				{

@@ -154,13 +154,13 @@ public class MonacoDice : MonoBehaviour
 
 	void CheckAround(Vector2 pos)
 	{
-		bool isCornflowerDice = (moves == 2) ? true : false;
+		bool isTwoDice = (moves == 2) ? true : false;
 		bool right1  = CheckAligned(new Vector2((int)pos.x + 1, (int)pos.y));
 		bool right2  = CheckAligned(new Vector2((int)pos.x + 2, (int)pos.y));
 		bool left1 = CheckAligned(new Vector2((int)pos.x - 1, (int)pos.y));
 		bool left2 = CheckAligned(new Vector2((int)pos.x - 2, (int)pos.y));
 		
-		if((left1 && isCornflowerDice && right1) || (isCornflowerDice && right1 && right2) || (left1 && left2 && isCornflowerDice))
+		if((left1 && isTwoDice && right1) || (isTwoDice && right1 && right2) || (left1 && left2 && isTwoDice))
 		{
 			Global.instance.achievementManager.Earn("Monaco_three_dices");
 		}
@@ -217,25 +217,25 @@ public class MonacoDice : MonoBehaviour
 						
 						if(colour == 2 && byPlayer)
 						{
-							int cornflowerHeight = 1;
+							int jumpHeight = 1;
 							for(int j = (int)pos.y - 1; j >= 0; j--)
 							{
-								int cornflowerTemp = -1;
-								cornflowerTemp = _gameController.area[(int)pos.x, j];
-								if(cornflowerTemp >=1 && cornflowerTemp <= 3)
+								int tempColour = -1;
+								tempColour = _gameController.area[(int)pos.x, j];
+								if(tempColour >=1 && tempColour <= 3)
 								{
-									cornflowerHeight++;
+									jumpHeight++;
 								}
 								else break;
 							}
 							
-							if(_areaPosition.y - cornflowerHeight >= 1)
+							if(_areaPosition.y - jumpHeight >= 1)
 							{
 								colourBlocked = false;
 								renderer.sortingOrder = baseSortingOrder + 1;
-								_destinationPosition = new Vector2(transform.localPosition.x, transform.localPosition.y + cornflowerHeight * 0.7f);
+								_destinationPosition = new Vector2(transform.localPosition.x, transform.localPosition.y + jumpHeight * 0.7f);
 								_gameController.area[(int)pos.x, (int)pos.y] = 0;
-								_myAnimator.speed = 2.0f / cornflowerHeight;	
+								_myAnimator.speed = 2.0f / jumpHeight;	
 								_isMoving = true;
 								_gameController.diceMoving++;
 								_animationActive = true;
@@ -319,25 +319,25 @@ public class MonacoDice : MonoBehaviour
 						
 						if(colour == 2 && byPlayer)
 						{
-							int cornflowerWidth = 1;
+							int jumpWidth = 1;
 							for(int j = (int)pos.x + 1; j <= 9; j++)
 							{
 								int tempColour = -1;
 								tempColour = _gameController.area[j, (int)pos.y];
 								if(tempColour >= 1 && tempColour <= 3)
 								{
-									cornflowerWidth++;
+									jumpWidth++;
 								}
 								else break;
 							}
 							
-							if(_areaPosition.x + cornflowerWidth <= 7)
+							if(_areaPosition.x + jumpWidth <= 7)
 							{
 								colourBlocked = false;
 								renderer.sortingOrder = baseSortingOrder + 1;
-								_destinationPosition = new Vector2(transform.localPosition.x + cornflowerWidth * 0.7f, transform.localPosition.y);
+								_destinationPosition = new Vector2(transform.localPosition.x + jumpWidth * 0.7f, transform.localPosition.y);
 								_gameController.area[(int)pos.x, (int)pos.y] = 0;
-								_myAnimator.speed = 2.0f / cornflowerWidth;		
+								_myAnimator.speed = 2.0f / jumpWidth;		
 								_isMoving = true;
 								_gameController.diceMoving++;
 								_animationActive = true;
@@ -421,25 +421,25 @@ public class MonacoDice : MonoBehaviour
 						
 						if(colour == 2 && byPlayer)
 						{
-							int cornflowerHeight = 1;
+							int jumpHeight = 1;
 							for(int j = (int)pos.y + 1; j <= 9; j++)
 							{
 								int tempColour = -1;
 								tempColour = _gameController.area[(int)pos.x, j];
 								if(tempColour >=1 && tempColour <= 3)
 								{	
-									cornflowerHeight++;
+									jumpHeight++;
 								}
 								else break;
 							}
 							
-							if(_areaPosition.y + cornflowerHeight <= 7)
+							if(_areaPosition.y + jumpHeight <= 7)
 							{
 								colourBlocked = false;
 								renderer.sortingOrder = baseSortingOrder + 1;
-								_destinationPosition = new Vector2(transform.localPosition.x, transform.localPosition.y - cornflowerHeight * 0.7f);
+								_destinationPosition = new Vector2(transform.localPosition.x, transform.localPosition.y - jumpHeight * 0.7f);
 								_gameController.area[(int)pos.x, (int)pos.y] = 0;
-								_myAnimator.speed = 2.0f / cornflowerHeight;	
+								_myAnimator.speed = 2.0f / jumpHeight;	
 								_isMoving = true;
 								_gameController.diceMoving++;	
 								_animationActive = true;
@@ -530,25 +530,25 @@ public class MonacoDice : MonoBehaviour
 						
 						if(colour == 2 && byPlayer)
 						{
-							int cornflowerWidth = 1;
+							int jumpWidth = 1;
 							for(int j = (int)pos.x - 1; j >= 0; j--)
 							{
 								int tempColour = -1;
 								tempColour = _gameController.area[j, (int)pos.y];
 								if(tempColour >= 1 && tempColour <= 3)
 								{
-									cornflowerWidth++;
+									jumpWidth++;
 								}
 								else break;
 							}
 							
-							if(_areaPosition.x - cornflowerWidth >= 1)
+							if(_areaPosition.x - jumpWidth >= 1)
 							{
 								colourBlocked = false;
 								renderer.sortingOrder = baseSortingOrder + 1;
-								_destinationPosition = new Vector2(transform.localPosition.x - cornflowerWidth * 0.7f, transform.localPosition.y);
+								_destinationPosition = new Vector2(transform.localPosition.x - jumpWidth * 0.7f, transform.localPosition.y);
 								_gameController.area[(int)pos.x, (int)pos.y] = 0;
-								_myAnimator.speed = 2.0f / cornflowerWidth;		
+								_myAnimator.speed = 2.0f / jumpWidth;		
 								_isMoving = true;
 								_gameController.diceMoving++;
 								_animationActive = true;

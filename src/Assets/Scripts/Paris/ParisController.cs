@@ -114,13 +114,13 @@ public class ParisController : HintHelper
 		bool[] checker = new bool[20];
 		foreach(Transform Glass in singleAngle.transform)
 		{
-			int temp = Sprites.FindIndex(x => x == Glass.GetComponent<SpriteRenderer>().sprite);
-			checker[temp] = true;
+			int spriteIndex = Sprites.FindIndex(x => x == Glass.GetComponent<SpriteRenderer>().sprite);
+			checker[spriteIndex] = true;
 		}
 
-		foreach(bool variable in checker)
+		foreach(bool spriteUsed in checker)
 		{
-			if(!variable)
+			if(!spriteUsed)
 			{
 				return false;
 			}

@@ -365,19 +365,19 @@ public class rapanuiMoai : MonoBehaviour
         if (Input.GetMouseButton(0) && _heldDown)
         {
 
-            Vector3 _executedmovePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            Vector3 _currentPosition = _executedmovePosition - _mousePosition;
+            Vector3 _currentMousePosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector3 _mouseDelta = _currentMousePosition - _mousePosition;
 
-            if (Mathf.Abs(_currentPosition.x) > 0.4f)
+            if (Mathf.Abs(_mouseDelta.x) > 0.4f)
             {
-                if ((_currentPosition.x < 0.0f)&& CanMove(2))
+                if ((_mouseDelta.x < 0.0f)&& CanMove(2))
                 {
                     returnLastObject(_areaPosition, "left");
 
 					_gameController.HintMoveNotify();  
 					notifController = true;
                 }
-                if ((_currentPosition.x > 0.0f) && CanMove(3))
+                if ((_mouseDelta.x > 0.0f) && CanMove(3))
                 {
                     returnLastObject(_areaPosition, "right");
 
@@ -385,16 +385,16 @@ public class rapanuiMoai : MonoBehaviour
 					notifController = true;
                 }
             }
-            else if (Mathf.Abs(_currentPosition.y) > 0.4f)
+            else if (Mathf.Abs(_mouseDelta.y) > 0.4f)
             {
-                if ((_currentPosition.y < 0.0f) && CanMove(1))
+                if ((_mouseDelta.y < 0.0f) && CanMove(1))
                 {
                     returnLastObject(_areaPosition, "down");
 
 					_gameController.HintMoveNotify();  
 					notifController = true;
                 }
-                if ((_currentPosition.y > 0.0f) && CanMove(0))
+                if ((_mouseDelta.y > 0.0f) && CanMove(0))
                 {
                     returnLastObject(_areaPosition, "up");
 

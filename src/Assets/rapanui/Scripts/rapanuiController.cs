@@ -69,29 +69,29 @@ public class rapanuiController : HintHelper
                     if (objDet == 0 || objDet == 1 || objDet == 2 || objDet == 3) {
                         matchings++;
 
-                        var btn = newBlock.GetComponent<rapanuiMoai> ();
-                        m_faces.Add(btn);
-                        btn.m_moiIndex = m_index++;
-                        btn.setPosition (pos, new Vector2 (col, row));
-                        btn.myColour = objDet;
+                        var moai = newBlock.GetComponent<rapanuiMoai> ();
+                        m_faces.Add(moai);
+                        moai.m_moiIndex = m_index++;
+                        moai.setPosition (pos, new Vector2 (col, row));
+                        moai.myColour = objDet;
 
                         switch(objDet)       
                         {
                         case 0:
-                            btn.GetComponentInChildren<Animator>().SetTrigger("moai1");
+                            moai.GetComponentInChildren<Animator>().SetTrigger("moai1");
                             break;
                         case 1:
-                            btn.GetComponentInChildren<Animator>().SetTrigger("moai2");
+                            moai.GetComponentInChildren<Animator>().SetTrigger("moai2");
                             break;
                         case 2:
-                            btn.GetComponentInChildren<Animator>().SetTrigger("moai3");
+                            moai.GetComponentInChildren<Animator>().SetTrigger("moai3");
                             break;
                         case 3:
-                            btn.GetComponentInChildren<Animator>().SetTrigger("moai4");
+                            moai.GetComponentInChildren<Animator>().SetTrigger("moai4");
                             break;
                         }
                         
-                        btn.matchingColour = objDet + 4;
+                        moai.matchingColour = objDet + 4;
 
                         var newHoll = Instantiate (objects [14]) as Transform;
                         newHoll.parent = puzzleBoard;
@@ -146,11 +146,11 @@ public class rapanuiController : HintHelper
     public void HintMoveNotify()
     {
         Debug.Log("notify1");
-        var utchas = m_hintGameObject1.GetComponentInChildren<Animator>();
-        utchas.SetBool("fUP", false);
-        utchas.SetBool("fDOWN", false);
-        utchas.SetBool("fLEFT", false);
-        utchas.SetBool("fRIGHT", false);
+        var hintAnimator = m_hintGameObject1.GetComponentInChildren<Animator>();
+        hintAnimator.SetBool("fUP", false);
+        hintAnimator.SetBool("fDOWN", false);
+        hintAnimator.SetBool("fLEFT", false);
+        hintAnimator.SetBool("fRIGHT", false);
     }
 
     public void HintMovedNotify()
