@@ -166,6 +166,6 @@ public class AntwerpBlock : MonoBehaviour
     void MoveToForeground()
     {
         elements[activeElement].sortingOrder = ++sortingOrder;
-        transform.position = new Vector3(transform.position.x, transform.position.y, -(float)sortingOrder * 0.0000001f);
+        transform.position = new Vector3(transform.position.x, transform.position.y, -sortingOrder * 0.0000001f);
     }
 }

@@ -100,7 +100,7 @@ public class LuxorController : HintHelper {
 		var cr = new CorData{
 			tr = hintsObj, 
 			spRenderer = new SpriteRenderer[]{ hintsObj.GetComponent<SpriteRenderer>() },
-			v2 = (Vector2)blocksParent.TransformPoint(new Vector3((resX)*0.78f,(-resY)*0.78f, -1))
+			v2 = blocksParent.TransformPoint(new Vector3((resX)*0.78f,(-resY)*0.78f, -1))
 		};
 		StartCoroutine(HintSequence(cr));
 	}
@@ -151,7 +151,7 @@ public class LuxorController : HintHelper {
 		Transform mummy = Instantiate(mummyPrefab) as Transform;
 		mummy.parent = blocksParent;
 		mummy.localPosition = new Vector3(x * 0.78f, -y * 0.78f, -1);
-		var component = (mummy.GetComponent<LuxorBlock>());
+		var component = mummy.GetComponent<LuxorBlock>();
 		component.x = x;
 		component.y = y;
 		m_blocks.Add(component);

@@ -304,9 +304,7 @@ public class MonacoController : HintHelper
 			obj = (char)(obj + 0x20);
 			createUnderGlow = true;
 		}
-		int result = -1;
-		result = int.Parse(board.dices[(int)obj - 97].type);
-		return result;
+		return int.Parse(board.dices[obj - 97].type);
 	}
 	
 	int numberDeterm(char obj)
@@ -319,9 +317,7 @@ public class MonacoController : HintHelper
 		{
 			obj = (char)(obj + 0x20);
 		}
-		int result = -1;
-		result = int.Parse(board.dices[(int)obj - 97].nr);
-		return result;
+		return int.Parse(board.dices[obj - 97].nr);
 	}
     #region Buttons
     void OnBackBtnClicked (string tag)

@@ -186,8 +186,7 @@ public class MonacoDice : MonoBehaviour
 						{
 							for(int j = (int)pos.y - 1; j >= 0; j--)
 							{
-								int tempColour = -1;
-								tempColour = _gameController.area[(int)pos.x, j];
+								int tempColour = _gameController.area[(int)pos.x, j];
 								if(tempColour == 3)
 								{
 									movingAllowed = false;
@@ -220,8 +219,7 @@ public class MonacoDice : MonoBehaviour
 							int jumpHeight = 1;
 							for(int j = (int)pos.y - 1; j >= 0; j--)
 							{
-								int tempColour = -1;
-								tempColour = _gameController.area[(int)pos.x, j];
+								int tempColour = _gameController.area[(int)pos.x, j];
 								if(tempColour >=1 && tempColour <= 3)
 								{
 									jumpHeight++;
@@ -287,8 +285,7 @@ public class MonacoDice : MonoBehaviour
 						{
 							for(int j = (int)pos.x + 1; j <= 9; j++)
 							{
-								int tempColour = -1;
-								tempColour = _gameController.area[j, (int)pos.y];
+								int tempColour = _gameController.area[j, (int)pos.y];
 								if(tempColour == 3)
 								{
 									movingAllowed = false;
@@ -322,8 +319,7 @@ public class MonacoDice : MonoBehaviour
 							int jumpWidth = 1;
 							for(int j = (int)pos.x + 1; j <= 9; j++)
 							{
-								int tempColour = -1;
-								tempColour = _gameController.area[j, (int)pos.y];
+								int tempColour = _gameController.area[j, (int)pos.y];
 								if(tempColour >= 1 && tempColour <= 3)
 								{
 									jumpWidth++;
@@ -389,8 +385,7 @@ public class MonacoDice : MonoBehaviour
 						{
 							for(int j = (int)pos.y + 1; j <= 9; j++)
 							{
-								int tempColour = -1;
-								tempColour = _gameController.area[(int)pos.x, j];
+								int tempColour = _gameController.area[(int)pos.x, j];
 								if(tempColour == 3)
 								{
 									movingAllowed = false;
@@ -424,8 +419,7 @@ public class MonacoDice : MonoBehaviour
 							int jumpHeight = 1;
 							for(int j = (int)pos.y + 1; j <= 9; j++)
 							{
-								int tempColour = -1;
-								tempColour = _gameController.area[(int)pos.x, j];
+								int tempColour = _gameController.area[(int)pos.x, j];
 								if(tempColour >=1 && tempColour <= 3)
 								{	
 									jumpHeight++;
@@ -492,8 +486,7 @@ public class MonacoDice : MonoBehaviour
 						{
 							for(int j = (int)pos.x - 1; j >= 0; j--)
 							{
-								int tempColour = -1;
-								tempColour = _gameController.area[j, (int)pos.y];
+								int tempColour = _gameController.area[j, (int)pos.y];
 								if(tempColour == 3)
 								{
 									movingAllowed = false;
@@ -533,8 +526,7 @@ public class MonacoDice : MonoBehaviour
 							int jumpWidth = 1;
 							for(int j = (int)pos.x - 1; j >= 0; j--)
 							{
-								int tempColour = -1;
-								tempColour = _gameController.area[j, (int)pos.y];
+								int tempColour = _gameController.area[j, (int)pos.y];
 								if(tempColour >= 1 && tempColour <= 3)
 								{
 									jumpWidth++;

@@ -164,7 +164,7 @@ public class ParisController : HintHelper
 			go.GetComponent<ParisGlass>().targetGlass = true;
             go.transform.localPosition = new Vector3(boardData.item[i].x + 2, boardData.item[i].y, 0);//+2 bo domyslnie sa po lewej stronie
 			go.transform.localScale = new Vector3(tScale, tScale, 0);
-			go.transform.GetComponent<SpriteRenderer>().sortingOrder = System.Convert.ToInt32(5 + it);
+			go.transform.GetComponent<SpriteRenderer>().sortingOrder = 5 + it;
 			it++;
 			loadedGlass.Add (go);
 		}

@@ -113,9 +113,7 @@ public class rapanuiMoai : MonoBehaviour
             for (int i = Mathf.RoundToInt(pos.y) - 1; i >= 0; i--)
             {
 
-                int _detectedTile = -1;
-
-                _detectedTile = _gameController.area[Mathf.RoundToInt(pos.x), i];
+                int _detectedTile = _gameController.area[Mathf.RoundToInt(pos.x), i];
 
                 if ((_detectedTile >= 14) && (_detectedTile <= 18))
                 {
@@ -137,9 +135,7 @@ public class rapanuiMoai : MonoBehaviour
             for (int i = Mathf.RoundToInt(pos.y) + 1; i <= 9; i++)
             {
 
-                int _detectedTile = -1;
-
-                _detectedTile = _gameController.area[Mathf.RoundToInt(pos.x), i];
+                int _detectedTile = _gameController.area[Mathf.RoundToInt(pos.x), i];
 
                 if ((_detectedTile >= 14) && (_detectedTile <= 18))
                 {
@@ -162,9 +158,7 @@ public class rapanuiMoai : MonoBehaviour
             for (int i = Mathf.RoundToInt(pos.x) - 1; i >= 0; i--)
             {
 
-                int _detectedTile = -1;
-
-                _detectedTile = _gameController.area[i, Mathf.RoundToInt(pos.y)];
+                int _detectedTile = _gameController.area[i, Mathf.RoundToInt(pos.y)];
 
                 if ((_detectedTile >= 14) && (_detectedTile <= 18))
                 {
@@ -187,9 +181,7 @@ public class rapanuiMoai : MonoBehaviour
             for (int i = Mathf.RoundToInt(pos.x) + 1; i <= 9; i++)
             {
 
-                int _detectedTile = -1;
-
-                _detectedTile = _gameController.area[i, Mathf.RoundToInt(pos.y)];
+                int _detectedTile = _gameController.area[i, Mathf.RoundToInt(pos.y)];
 
                 if ((_detectedTile >= 14) && (_detectedTile <= 18))
                 {

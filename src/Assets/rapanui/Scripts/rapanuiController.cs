@@ -26,8 +26,8 @@ public class rapanuiController : HintHelper
 
     void Start()
     {
-        Button.Find("common_back_btn").clicked+= new System.Action<string>(OnBackBtnClicked);
-        Button.Find("common_reload_btn").clicked+= new System.Action<string>(OnReloadBtnClicked);
+        Button.Find("common_back_btn").clicked+= OnBackBtnClicked;
+        Button.Find("common_reload_btn").clicked+= OnReloadBtnClicked;
         
         Blockes = new List<Transform> ();
         myAudioSource = GetComponent<AudioSource> ();
