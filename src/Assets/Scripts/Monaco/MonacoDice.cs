@@ -117,7 +117,7 @@ public class MonacoDice : MonoBehaviour
 
 	private void updatePosition()
 	{
-		_areaPosition = new Vector3(Mathf.Round((transform.localPosition.x + 2.7f)/ 0.7f), Mathf.Round(( 2.8f - transform.localPosition.y)/ 0.7f), 0f);//2.8*2 = 5.6
+		_areaPosition = new Vector3(Mathf.Round((transform.localPosition.x - _gameController._boardOffset.x)/ 0.7f), Mathf.Round(( _gameController._boardOffset.y - transform.localPosition.y)/ 0.7f), 0f);
 		_gameController.area[(int)_areaPosition.x, (int)_areaPosition.y] = colour;
 		renderer.sortingOrder = baseSortingOrder;
 		CheckAround(_areaPosition);

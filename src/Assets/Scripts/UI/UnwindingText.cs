@@ -45,11 +45,11 @@ public class UnwindingText : MonoBehaviour
             Debug.Log(textHeight);
             if (image != null)
             {
-                offset = (696 - textHeight - bottomPadding - spaceBetweenImageAndText - image.height / imageScale) / 2;
+                offset = (size.y - textHeight - bottomPadding - spaceBetweenImageAndText - image.height / imageScale) / 2;
             }
             else
             {
-                offset = (696 - textHeight) / 2;
+                offset = (size.y - textHeight) / 2;
             }
         }
         if (timer <= 1)

@@ -122,7 +122,7 @@ public class rapanuiMoai : MonoBehaviour
 
                 else
                 {
-                    _destinationPosition = new Vector2(transform.localPosition.x, 2.5f - (i) * 0.62f);
+                    _destinationPosition = new Vector2(transform.localPosition.x, _gameController._boardOffset.y - (i) * 0.62f);
                     determEnd(_detectedTile, direction);
                     _animationActive = true;
                     return _detectedTile;
@@ -144,7 +144,7 @@ public class rapanuiMoai : MonoBehaviour
 
                 else
                 {
-                    _destinationPosition = new Vector2(transform.localPosition.x, 2.5f - (i) * 0.62f);
+                    _destinationPosition = new Vector2(transform.localPosition.x, _gameController._boardOffset.y - (i) * 0.62f);
                     determEnd(_detectedTile, direction);
                     _animationActive = true;
                     return _detectedTile;
@@ -168,7 +168,7 @@ public class rapanuiMoai : MonoBehaviour
 
                 else
                 {
-                    _destinationPosition = new Vector2(-2.5f + (i) * 0.62f, transform.localPosition.y);
+                    _destinationPosition = new Vector2(_gameController._boardOffset.x + (i) * 0.62f, transform.localPosition.y);
                     determEnd(_detectedTile, direction);
                     _animationActive = true;
                     return _detectedTile;
@@ -190,7 +190,7 @@ public class rapanuiMoai : MonoBehaviour
 
                 else
                 {
-                    _destinationPosition = new Vector2(-2.5f + (i) * 0.62f, transform.localPosition.y);
+                    _destinationPosition = new Vector2(_gameController._boardOffset.x + (i) * 0.62f, transform.localPosition.y);
                     determEnd(_detectedTile, direction);
                     _animationActive = true;
                     return _detectedTile;
@@ -218,7 +218,7 @@ public class rapanuiMoai : MonoBehaviour
 
         _position = transform.localPosition;
 
-        _areaPosition = new Vector3((((transform.localPosition.x + 2.5f) / 0.62f)), ((2.5f - transform.localPosition.y) / 0.62f), 0.0f);
+        _areaPosition = new Vector3((((transform.localPosition.x - _gameController._boardOffset.x) / 0.62f)), ((_gameController._boardOffset.y - transform.localPosition.y) / 0.62f), 0.0f);
 
 
         _currentTileValue = _gameController.area[Mathf.RoundToInt(_areaPosition.x), Mathf.RoundToInt(_areaPosition.y)];
