@@ -125,12 +125,12 @@ public class BeijingController : HintHelper
 
 				int id = int.Parse(ch);
 
-				GameObject blockPref = Instantiate(towerPrefabs[id]) as GameObject;
-				BeijingTower tower = blockPref.GetComponentInChildren<BeijingTower>();
-				blockPref.transform.parent = boardParent;
-				blockPref.transform.localPosition = new Vector3(column,-row,0) * scaledX + new Vector3(scaledX,-scaledX,0)/2;
-				blockPref.transform.localScale = scale;
-				blockPref.transform.localPosition += new Vector3(0, -0.5f * scale.y);
+				GameObject towerObject = Instantiate(towerPrefabs[id]) as GameObject;
+				BeijingTower tower = towerObject.GetComponentInChildren<BeijingTower>();
+				towerObject.transform.parent = boardParent;
+				towerObject.transform.localPosition = new Vector3(column,-row,0) * scaledX + new Vector3(scaledX,-scaledX,0)/2;
+				towerObject.transform.localScale = scale;
+				towerObject.transform.localPosition += new Vector3(0, -0.5f * scale.y);
 
 				tower.walls.Add(horizontalWalls.Find(wall => wall.position == new Vector2(column,row)));
 				tower.walls.Add(horizontalWalls.Find(wall => wall.position == new Vector2(column,row+1)));
@@ -139,7 +139,7 @@ public class BeijingController : HintHelper
 
 				towers.Add(tower);
 
-				float delay = (2 - blockPref.transform.localPosition.y + (2 + blockPref.transform.localPosition.x * 0.2f)) * 0.3f;
+				float delay = (2 - towerObject.transform.localPosition.y + (2 + towerObject.transform.localPosition.x * 0.2f)) * 0.3f;
 				delay -= 1.5f;
 				Debug.Log(delay);
 				StartCoroutine(AnimateTower(tower.transform, delay));
